@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.UI.WebControls;
 using System.Web.UI;
 using ShareTable.DAO;
 using ShareFunc;
@@ -97,6 +101,25 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
+            ShareFunc.DataFunc.SetSearchValue(SearchValue, pnlSearch, DefYear.ToString());
+            int total = 0;
+            using (actReceiptAuditDAO dao = new actReceiptAuditDAO())
+            {
+                //查詢條件的全部資料，欄位標題同清單
+                var gridvw = ShareFunc.DBFunc.ModelToDT(dao.get_Default_actReceiptAudit_GVData(SearchValue, acmKidNumOption, 0, int.MaxValue, ref total));
+                var cols = GridView1.Columns.OfType<BoundField>().ToList();
+                StringBuilder csv = new StringBuilder(string.Join(",", cols.Select(c => c.HeaderText)) + "\r\n");
+                foreach (System.Data.DataRow row in gridvw.Rows)
+                    csv.Append(string.Join(",", cols.Select(c => "\"" + Convert.ToString(row[c.DataField]).Replace("\"", "\"\"") + "\"")) + "\r\n");
+
+                Response.Clear();
+                Response.ContentType = "text/csv";
+                Response.AddHeader("Content-Disposition", "attachment; filename=actReceiptAudit.csv");
+                Response.Cookies.Add(new HttpCookie("DownloadToken", hdfDownloadToken.Value));
+                Response.BinaryWrite(Encoding.UTF8.GetPreamble());
+                Response.Write(csv.ToString());
+                Response.End();
+            }
         }
 
     }

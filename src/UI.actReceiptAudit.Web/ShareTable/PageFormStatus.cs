@@ -1,0 +1,4 @@
+namespace ShareTable
+{
+    public enum PageFormStatus { ADD, MODIFY, DELETE, VIEWx }
+}
