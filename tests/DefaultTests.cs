@@ -6,6 +6,8 @@ namespace tests
 {
     public class DefaultTests
     {
+        public DefaultTests() => Db.Reset();
+
         static Browser Open(string menu) => new Browser().Get("Default.aspx?MenuID=" + menu);
 
         [Fact]
