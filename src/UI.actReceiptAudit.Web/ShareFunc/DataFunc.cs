@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using MyLibrary;
@@ -18,33 +19,21 @@ namespace ShareFunc
         /// <summary>清除查詢區，年度、單位、模式欄位回到預設值</summary>
         public static void ClearCtrlsData(ControlCollection ctrls, int year, string unitNo, string mod)
         {
-            foreach (Control c in ctrls)
+            foreach (TextBox t in WebControlExt.Descendants(ctrls).OfType<TextBox>())
             {
-                if (c is TextBox t)
-                {
-                    string key = WebControlExt.GetKey(t);
-                    t.Text = key == "Year" ? year.ToString() : key == "UnitNo" ? unitNo : key == "Mod" ? mod : "";
-                }
-                ClearCtrlsData(c.Controls, year, unitNo, mod);
+                string key = WebControlExt.GetKey(t);
+                t.Text = key == "Year" ? year.ToString() : key == "UnitNo" ? unitNo : key == "Mod" ? mod : "";
             }
         }
 
         public static void SetReadOnly(ControlCollection ctrls, bool value)
         {
-            foreach (Control c in ctrls)
-            {
-                if (c is TextBox t) t.ReadOnly = value;
-                SetReadOnly(c.Controls, value);
-            }
+            foreach (TextBox t in WebControlExt.Descendants(ctrls).OfType<TextBox>()) t.ReadOnly = value;
         }
 
         public static void SetEnabled(ControlCollection ctrls, bool value)
         {
-            foreach (Control c in ctrls)
-            {
-                if (c is WebControl w) w.Enabled = value;
-                SetEnabled(c.Controls, value);
-            }
+            foreach (WebControl w in WebControlExt.Descendants(ctrls).OfType<WebControl>()) w.Enabled = value;
         }
     }
 }
