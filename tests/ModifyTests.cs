@@ -58,6 +58,7 @@ namespace tests
             Assert.Equal("120", Total(page));
             Assert.Contains("尚未選擇要修改的項目！", page.Post("btnModifyDtl", "txtKeyArray", "").Html);
             Assert.Contains("減列金額不可輸入負值", SetLine(page, 0, "-5").Html);
+            Assert.Equal("120", Total(SetLine(page, 1, "120")));
         }
 
         [Fact]

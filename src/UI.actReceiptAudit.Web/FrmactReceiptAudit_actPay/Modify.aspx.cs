@@ -890,7 +890,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnAddDtl_Click(object sender, EventArgs e)
         {
-            List<tsbReceipt> tsbViewList = (List<tsbReceipt>)ViewState["GViewData"];
+            List<actReceiptAuditDAO.ModifyGVShowView> tsbViewList = (List<actReceiptAuditDAO.ModifyGVShowView>)ViewState["GViewData"];
             tsbReceipt Model = new tsbReceipt();
             ViewState["GViewData"] = tsbViewList;
             GridView1.DataSource = tsbViewList.AsEnumerable();
@@ -911,14 +911,15 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 }
                 else
                 {
-                    TmpGVData.ReceiptAuditMoney = DBConver.ToDecimal(txtReceiptAuditMoney.Text);
-                    if(TmpGVData.ReceiptAuditMoney<0)
+                    decimal tmpReceiptAuditMoney = DBConver.ToDecimal(txtReceiptAuditMoney.Text);
+                    if(tmpReceiptAuditMoney<0)
                     {
                         JavaScriptExt.Alert("減列金額不可輸入負值");
                         return;
                     }
                     else
                     {
+                        TmpGVData.ReceiptAuditMoney = tmpReceiptAuditMoney;
                         ViewState["tsbViewList"] = vGvData;
                         GridView1.DataSource = vGvData.AsEnumerable();
                         GridView1.DataBind();
