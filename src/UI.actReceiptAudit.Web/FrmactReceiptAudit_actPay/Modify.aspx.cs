@@ -12,8 +12,6 @@ using ShareTable.DAO;
 using DBModel;
 using Newtonsoft.Json;
 using System.Transactions;
-using System.Data;
-using shareFunction01;
 
 namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 {
@@ -433,7 +431,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                         if (isMinus)
                         {
-                            DataTable p1 = shareFunction01.DataToEntity.LinqQueryToDataTable(insDtlList);
                             var tpdList = insDtlList.GroupBy(x => new { x.tsbYear, x.tsbApplyNo, x.tsbDecideNo, x.tsbPayYear, x.tsbPayNo, x.tsbApplySeq, x.tsbDecideSeq }).Select(g => new tsbPayDtl()
                             {
                                 tsbYear = g.Key.tsbYear,
@@ -671,7 +668,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                         if (isMinus)
                         {
-                            DataTable p1 = shareFunction01.DataToEntity.LinqQueryToDataTable(vGvData);
                             var tpdList = vGvData.GroupBy(x => new { x.acmYear, x.acmNo, x.acvNo, x.acmNo2 }).Select(g => new tsbPayDtl()
                             {
                                 tsbYear= g.Key.acmYear,
@@ -781,7 +777,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     {
                         using (actPay1DAO apDAO = new actPay1DAO())
                         {
-                            DataTable p1 = shareFunction01.DataToEntity.LinqQueryToDataTable(PrePayGVData);
                             var actpLope = PrePayGVData.Where(x=>(x.KeyArrayEdit??"").Length>0).GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo,x.KeyArrayEdit }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
@@ -798,7 +793,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             foreach (var item in actpLope)
                             {
                                 var actp = apDAO.getData(item.acmNo, item.acmYear, item.acpPayNo, item.acpPayNo1, item.acpPayYear);
-                                DataTable p2 = shareFunction01.DataToEntity.LinqQueryToDataTable(new List<actPay1>() { actp });
                                 if (actp != null)
                                     apDAO.Del(actp);
                             }

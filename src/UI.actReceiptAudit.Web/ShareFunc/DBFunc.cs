@@ -1,10 +1,22 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace ShareFunc
 {
     public static class DBFunc
     {
-        public static DataTable ModelToDT<T>(IEnumerable<T> list) => shareFunction01.DataToEntity.LinqQueryToDataTable(list);
+        /// <summary>將物件清單轉為 DataTable，每個公開屬性一欄</summary>
+        public static DataTable ModelToDT<T>(IEnumerable<T> list)
+        {
+            var props = typeof(T).GetProperties();
+            var dt = new DataTable(typeof(T).Name);
+            foreach (var p in props)
+                dt.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
+            foreach (var item in list.Where(x => x != null))
+                dt.Rows.Add(props.Select(p => p.GetValue(item) ?? DBNull.Value).ToArray());
+            return dt;
+        }
     }
 }
