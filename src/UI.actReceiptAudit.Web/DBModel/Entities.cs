@@ -201,8 +201,4 @@ namespace DBModel
         public string tsbPayeeNo { get; set; }
         public string tsbPayeeName { get; set; }
     }
-
-    public class tsbReceipt
-    {
-    }
 }

@@ -91,7 +91,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
         protected void btnSave_Click(object sender, EventArgs e)
         {
-            actReceiptAuditDAO.ModifyFVShowView vFVData = ViewState["FViewData"] as actReceiptAuditDAO.ModifyFVShowView;
             List<actReceiptAuditDAO.ModifyGVShowView> vGvData = ViewState["GViewData"] as List<actReceiptAuditDAO.ModifyGVShowView>;
             List<actReceiptAuditDAO.ModifyGVShowView> NoPrePayGVData = vGvData.Where(x=>(x.acvPrePayFlag??"0") =="0").ToList();
             List<actReceiptAuditDAO.ModifyGVShowView> PrePayGVData = vGvData.Where(x => (x.acvPrePayFlag ?? "0") == "1").ToList();
@@ -135,9 +134,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         short SyncTablacpPayNo = DBConver.ToShort(acaDAO.getMaxactPayNo(DBConver.ToInt(tmpDIM["acmYear"]), DBConver.ToInt(tmpDIM["acmNo"]), DBConver.ToInt(tmpDIM["acpPayYear"])));
 
                         //1寫入主檔
-                        actPay tmpactPay = new actPay();
-
-                        tmpactPay = acaDAO.SetActPayData(DBConver.ToShort(tmpDIM["acmYear"]),
+                        actPay tmpactPay = acaDAO.SetActPayData(DBConver.ToShort(tmpDIM["acmYear"]),
                                                          DBConver.ToInt(tmpDIM["acmNo"]),
                                                          DBConver.ToShort(tmpDIM["acpPayYear"]),
                                                          DBConver.ToShort(tmpDIM["acpPayNo"]));
@@ -166,8 +163,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         }
 
                         //2寫入明細檔
-                        List<actPayVisa> actpvList = new List<actPayVisa>();
-                        actpvList = acaDAO.SetActPayVisaData(DBConver.ToShort(tmpDIM["acmYear"]),
+                        List<actPayVisa> actpvList = acaDAO.SetActPayVisaData(DBConver.ToShort(tmpDIM["acmYear"]),
                                                          DBConver.ToInt(tmpDIM["acmNo"]),
                                                          DBConver.ToShort(tmpDIM["acpPayYear"]),
                                                          DBConver.ToShort(tmpDIM["acpPayNo"]));
@@ -182,8 +178,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             }
 
                             string[] tmpKeyArray = item.KeyArray.Split(':');
-                            actPayVisa actpv = new actPayVisa();
-                            actpv = actpvList.Where
+                            actPayVisa actpv = actpvList.Where
                                     (x => x.acmYear == DBConver.ToShort(tmpKeyArray[0]) &&
                                      x.acmNo == DBConver.ToShort(tmpKeyArray[1]) &&
                                      x.acvNo == DBConver.ToShort(tmpKeyArray[2]) &&
@@ -337,8 +332,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 apDAO.Dispose();
                             }
 
-                            List<actPayVisa1> actpv1List = new List<actPayVisa1>();
-                            actpv1List = acaDAO.SetActPayVisa1Data(DBConver.ToShort(tmpDIM["acmYear"]),
+                            List<actPayVisa1> actpv1List = acaDAO.SetActPayVisa1Data(DBConver.ToShort(tmpDIM["acmYear"]),
                                                          DBConver.ToInt(tmpDIM["acmNo"]),
                                                          DBConver.ToShort(tmpDIM["acpPayYear"]),
                                                          DBConver.ToShort(tmpDIM["acpPayNo"]));
@@ -353,8 +347,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 }
 
                                 string[] tmpKeyArray = item.KeyArray.Split(':');
-                                actPayVisa1 actpv = new actPayVisa1();
-                                actpv = actpv1List.Where
+                                actPayVisa1 actpv = actpv1List.Where
                                         (x => x.acmYear == DBConver.ToShort(tmpKeyArray[0]) &&
                                          x.acmNo == DBConver.ToShort(tmpKeyArray[1]) &&
                                          x.acvNo == DBConver.ToShort(tmpKeyArray[2]) &&
@@ -501,7 +494,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     else if (FormStatus == PageFormStatus.MODIFY)
                     {
                         actReceiptAuditDAO acaDAO = new actReceiptAuditDAO();
-                        actPay tmpactPay = new actPay();
+                        actPay tmpactPay;
 
                         using (actPayDAO apDAO = new actPayDAO())
                         {
@@ -621,8 +614,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 apDAO.Dispose();
                             }
 
-                            List<actPayVisa1> actpv1List = new List<actPayVisa1>();
-
                             using (actPayVisa1DAO apvDAO = new actPayVisa1DAO())
                             {
                                 foreach (var item in PrePayGVData)
@@ -725,7 +716,6 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
             {
                 try
                 {
-                    actReceiptAuditDAO.ModifyFVShowView vFVData = ViewState["FViewData"] as actReceiptAuditDAO.ModifyFVShowView;
                     List<actReceiptAuditDAO.ModifyGVShowView> vGvData = ViewState["GViewData"] as List<actReceiptAuditDAO.ModifyGVShowView>;
                     IEnumerable<actReceiptAuditDAO.ModifyGVShowView> NoPrePayGVData = vGvData.Where(x => (x.acvPrePayFlag ?? "0") == "0");
                     IEnumerable<actReceiptAuditDAO.ModifyGVShowView> PrePayGVData = vGvData.Where(x => (x.acvPrePayFlag ?? "0") == "1");
@@ -734,7 +724,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     bool isMinus = HidacmKidNumOption.Value.Equals("B");
                     List<actPayVisa> delList = new List<actPayVisa>();
                     List<actPayVisa1> del1List = new List<actPayVisa1>();
-                    actPay tmpactPay = new actPay();
+                    actPay tmpactPay;
 
                     using (actPayDAO apDAO = new actPayDAO())
                     {
@@ -885,14 +875,12 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
         protected void btnAddDtl_Click(object sender, EventArgs e)
         {
             List<actReceiptAuditDAO.ModifyGVShowView> tsbViewList = (List<actReceiptAuditDAO.ModifyGVShowView>)ViewState["GViewData"];
-            tsbReceipt Model = new tsbReceipt();
             ViewState["GViewData"] = tsbViewList;
             GridView1.DataSource = tsbViewList.AsEnumerable();
             GridView1.DataBind();
         }
         protected void btnModifyDtl_Click(object sender, EventArgs e)
         {
-            actReceiptAuditDAO.ModifyFVShowView vFVData = ViewState["FViewData"] as actReceiptAuditDAO.ModifyFVShowView;
             List<actReceiptAuditDAO.ModifyGVShowView> vGvData = (List<actReceiptAuditDAO.ModifyGVShowView>)ViewState["GViewData"];
             if (vGvData!=null && vGvData.Count>0)
             {
