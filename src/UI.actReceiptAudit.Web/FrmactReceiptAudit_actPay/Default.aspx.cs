@@ -96,7 +96,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
         }
         protected void btnSearchClear_Click(object sender, EventArgs e)
         {
-            DataFunc.ClearCtrlsData(pnlSearch.Controls, (int)DefYear, UnitNo, Mod);
+            DataFunc.ClearCtrlsData(pnlSearch.Controls, DefYear, UnitNo, Mod);
         }
 
         protected void btnExport_Click(object sender, EventArgs e)

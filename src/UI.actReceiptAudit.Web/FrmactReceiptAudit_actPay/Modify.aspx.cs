@@ -44,11 +44,11 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                     var vFVData = reDAO.get_Modify_actReceiptAudit_FVData(theModel.acmYear, theModel.acmNo, theModel.acmNoPrv, theModel.acpPayYear, theModel.acpPayNoPrv);
                     List<actReceiptAuditDAO.ModifyFVShowView> ModelFV = new List<actReceiptAuditDAO.ModifyFVShowView>() { vFVData };
-                    FormView1.DataSource = ModelFV.ToList();
+                    FormView1.DataSource = ModelFV;
                     FormView1.DataBind();
 
                     var vGvData = reDAO.get_Modify_actReceiptAudit_GVData(theModel.acmYear, theModel.acmNo, theModel.acmNoPrv, theModel.acpPayYear, theModel.acpPayNoPrv);
-                    GridView1.DataSource = vGvData.AsEnumerable();
+                    GridView1.DataSource = vGvData;
                     GridView1.DataBind();
 
                     ViewState["FViewData"] = vFVData;
@@ -227,7 +227,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             tp.tsbApplyNo = tmpactPay.acmNo;
                             tp.tsbDecideNo = 1;
                             tp.tsbPayYear = tmpactPay.acpPayYear;
-                            tp.tsbPayNo = (int)tmpactPay.acpPayNo;
+                            tp.tsbPayNo = tmpactPay.acpPayNo;
                             tp.tspPayMonth = DBConver.ToShort(Convert.ToDateTime(tmpactPay.acmDate).Month);
                             tp.tspPayDay = DBConver.ToShort(Convert.ToDateTime(tmpactPay.acmDate).Day);
                             tp.tsbMarkDate = tmpactPay.acmDate;
@@ -298,7 +298,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             var actpLope = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
-                                acmNo = (int)g.Key.acmNo,
+                                acmNo = g.Key.acmNo,
                                 acmNo1 = g.Key.acmNo1,
                                 acpPassFlag = "1",
                                 acpUnitPassFlag = "1",
@@ -453,7 +453,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                                     x.tsbApplySeq == tmpinfo.tsbApplySeq &&
                                                     x.tsbDecideSeq == tmpinfo.tsbDecideSeq).FirstOrDefault();
 
-                                    var tmpdd = tsbDecideDtlDAO.getData(DBConver.ToInt(tmpinfo.tsbYear),tmpinfo.tsbApplyNo, (int)tmpinfo.tsbApplySeq,(int)tmpinfo.tsbDecideNo , (int)tmpinfo.tsbDecideSeq);
+                                    var tmpdd = tsbDecideDtlDAO.getData(DBConver.ToInt(tmpinfo.tsbYear),tmpinfo.tsbApplyNo, tmpinfo.tsbApplySeq,tmpinfo.tsbDecideNo , tmpinfo.tsbDecideSeq);
 
                                     tmpinfo.tsbOutlayYear = tmpExen.tsbOutlayYear;
                                     tmpinfo.tsbOutlayCode = tmpExen.tsbOutlayCode;
@@ -581,7 +581,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             var actpLope = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
-                                acmNo = (int)g.Key.acmNo,
+                                acmNo = g.Key.acmNo,
                                 acmNo1 = g.Key.acmNo1,
                                 acpPassFlag = "1",
                                 acpUnitPassFlag = "1",
@@ -680,8 +680,8 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             {
                                 foreach (var tmpinfo in tpdList)
                                 {
-                                    var tmpdtl = tpdDAO.getData((int)tmpinfo.tsbYear, tmpinfo.tsbApplyNo, (int)tmpinfo.tsbApplySeq, (int)tmpinfo.tsbDecideNo,
-                                        (int)tmpinfo.tsbDecideSeq, (int)tmpinfo.tsbPayYear, tmpinfo.tsbPayNo);
+                                    var tmpdtl = tpdDAO.getData(tmpinfo.tsbYear, tmpinfo.tsbApplyNo, tmpinfo.tsbApplySeq, tmpinfo.tsbDecideNo,
+                                        tmpinfo.tsbDecideSeq, tmpinfo.tsbPayYear, tmpinfo.tsbPayNo);
                                     tmpdtl.tsbMoney = tmpinfo.tsbMoney;
                                     tmpdtl.tsbEstimateMoney = tmpinfo.tsbEstimateMoney;
                                     tmpdtl.tsbFee = tmpinfo.tsbFee;
@@ -770,7 +770,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             var actpLope = PrePayGVData.Where(x=>(x.KeyArrayEdit??"").Length>0).GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo,x.KeyArrayEdit }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
-                                acmNo = (int)g.Key.acmNo,
+                                acmNo = g.Key.acmNo,
                                 acmNo1 = g.Key.acmNo1,
                                 acpPayYear = g.Key.acpPayYear,
                                 acpPayNo = g.Key.acpPayNo,
@@ -841,14 +841,14 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         {
                             foreach (var item in delList)
                             {
-                                tsbPayDtl tpd = tpdDAO.getData((int)item.acmYear, item.acmNo, (int)item.acvNo, 1, (int)item.acmNo2, (int)item.acpPayYear, (int)item.acpPayNo);
+                                tsbPayDtl tpd = tpdDAO.getData(item.acmYear, item.acmNo, item.acvNo, 1, item.acmNo2, item.acpPayYear, item.acpPayNo);
                                 if (tpd != null)
                                     tpdDAO.Del(tpd);
                             }
 
                             foreach (var item in del1List)
                             {
-                                tsbPayDtl tpd = tpdDAO.getData((int)item.acmYear, item.acmNo, (int)item.acvNo, 1, (int)item.acmNo2, (int)item.acpPayYear, (int)item.acpPayNo1);
+                                tsbPayDtl tpd = tpdDAO.getData(item.acmYear, item.acmNo, item.acvNo, 1, item.acmNo2, item.acpPayYear, item.acpPayNo1);
                                 if (tpd != null)
                                     tpdDAO.Del(tpd);
                             }
@@ -876,7 +876,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
         {
             List<actReceiptAuditDAO.ModifyGVShowView> tsbViewList = (List<actReceiptAuditDAO.ModifyGVShowView>)ViewState["GViewData"];
             ViewState["GViewData"] = tsbViewList;
-            GridView1.DataSource = tsbViewList.AsEnumerable();
+            GridView1.DataSource = tsbViewList;
             GridView1.DataBind();
         }
         protected void btnModifyDtl_Click(object sender, EventArgs e)
@@ -903,7 +903,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     {
                         TmpGVData.ReceiptAuditMoney = tmpReceiptAuditMoney;
                         ViewState["tsbViewList"] = vGvData;
-                        GridView1.DataSource = vGvData.AsEnumerable();
+                        GridView1.DataSource = vGvData;
                         GridView1.DataBind();
                         (FormView1.FindControl("lblAcpMoneyALL") as Label).Text = DBConver.ToMoney(vGvData.Sum(x=>x.ReceiptAuditMoney));
                     }
