@@ -295,7 +295,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         //若為代轉銷項目則寫入actPay1和actPayVisa1
                         if (PrePayGVData.Count() > 0)
                         {
-                            var actpLope = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
+                            var actp1List = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
                                 acmNo = g.Key.acmNo,
@@ -324,7 +324,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                             using (actPay1DAO apDAO = new actPay1DAO())
                             {
-                                foreach (var item in actpLope)
+                                foreach (var item in actp1List)
                                 {
                                     apDAO.Add(item);
                                 }
@@ -578,7 +578,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                         if (PrePayGVData.Count() > 0)
                         {
-                            var actpLope = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
+                            var actp1List = PrePayGVData.GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
                                 acmNo = g.Key.acmNo,
@@ -602,7 +602,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                             using (actPay1DAO apDAO = new actPay1DAO())
                             {
-                                foreach (var item in actpLope)
+                                foreach (var item in actp1List)
                                 {
                                     var actp = apDAO.getData(DBConver.ToInt(tmpDIM["acmNo"]), DBConver.ToShort(tmpDIM["acmYear"]), item.acpPayNo, item.acpPayNo1, item.acpPayYear);
                                     actp.acpMoney = item.acpMoney;
@@ -767,7 +767,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     {
                         using (actPay1DAO apDAO = new actPay1DAO())
                         {
-                            var actpLope = PrePayGVData.Where(x=>(x.KeyArrayEdit??"").Length>0).GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo,x.KeyArrayEdit }).Select(g => new actPay1()
+                            var actp1List = PrePayGVData.Where(x=>(x.KeyArrayEdit??"").Length>0).GroupBy(x => new { x.acmYear, x.acmNo, acmNo1 = DBConver.ToShort(x.acmNo1), x.acpPayYear, x.acpPayNo,x.KeyArrayEdit }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
                                 acmNo = g.Key.acmNo,
@@ -780,7 +780,7 @@ namespace UI.actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 acpPayNo1 = DBConver.ToShort(g.Key.KeyArrayEdit.Split(':')[11])
                             }).ToList();
 
-                            foreach (var item in actpLope)
+                            foreach (var item in actp1List)
                             {
                                 var actp = apDAO.getData(item.acmNo, item.acmYear, item.acpPayNo, item.acpPayNo1, item.acpPayYear);
                                 if (actp != null)
@@ -902,7 +902,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     else
                     {
                         TmpGVData.ReceiptAuditMoney = tmpReceiptAuditMoney;
-                        ViewState["tsbViewList"] = vGvData;
+                        ViewState["GViewData"] = vGvData;
                         GridView1.DataSource = vGvData;
                         GridView1.DataBind();
                         (FormView1.FindControl("lblAcpMoneyALL") as Label).Text = DBConver.ToMoney(vGvData.Sum(x=>x.ReceiptAuditMoney));
