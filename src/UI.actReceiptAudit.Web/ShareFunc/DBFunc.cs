@@ -14,7 +14,7 @@ namespace ShareFunc
             var dt = new DataTable(typeof(T).Name);
             foreach (var p in props)
                 dt.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
-            foreach (var item in list.Where(x => x != null))
+            foreach (var item in list)
                 dt.Rows.Add(props.Select(p => p.GetValue(item) ?? DBNull.Value).ToArray());
             return dt;
         }
